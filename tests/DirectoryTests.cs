@@ -72,6 +72,11 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility.Tests
             return links.WriteHtmlConnectionList(context.Request, context.Response, "getSPList", "partner");
         }
 
+        private static string Adapters(Links links, System.Web.HttpContext context, string argument)
+        {
+            return links.WriteHtmlAdapterInstanceList(context.Request, "adapter");
+        }
+
         [Fact]
         public void PartnerSelectorsLinkSPsThroughTheIdpSideAndIdPsThroughTheSpSide()
         {
@@ -96,9 +101,9 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility.Tests
         [Fact]
         public void AdapterSelectorIsNullWhenTheServiceFails()
         {
-            string[] adapters = Pages.Run(Pages.Config("false", directory.port, "changeit"), "", (links, context, argument) => links.WriteHtmlAdapterInstanceList(context.Request, "adapter"));
+            string[] adapters = Pages.Run(Pages.Config("false", directory.port, "changeit"), "", Adapters);
             Assert.Equal("<select id=\"adapter\" name=\"adapter\"><option value =\"htmlform\">HTML Form Adapter</option><option value =\"kerberos\">Kerberos Adapter</option></select>", adapters[0]);
-            Assert.Null(Pages.Run(Pages.Config("false", directory.port, "wrong"), "", (links, context, argument) => links.WriteHtmlAdapterInstanceList(context.Request, "adapter"))[0]);
+            Assert.Null(Pages.Run(Pages.Config("false", directory.port, "wrong"), "", Adapters)[0]);
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
             foreach (string key_loopVariable in attributes.Keys) {
                 key = key_loopVariable;
                 value = (string) attributes[key];
-                if (value.Contains("[")){
+                if (value.StartsWith("[") && value.EndsWith("]")){
                     val = value;
                     val = val.Substring(1,val.Length - 2);
                     idx = val.IndexOf(',');
@@ -79,7 +79,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
             foreach (System.Collections.Generic.KeyValuePair<string, string> KVP_loopVariable in attributes) {
                 key = KVP_loopVariable.Key;
                 value = KVP_loopVariable.Value;
-                if (value.Contains("[")){
+                if (value.StartsWith("[") && value.EndsWith("]")){
                     val = value;
                     val = val.Substring(1,val.Length - 2);
                     idx = val.IndexOf(',');

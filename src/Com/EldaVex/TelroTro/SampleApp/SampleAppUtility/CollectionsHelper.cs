@@ -4,15 +4,13 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
         /// <summary>
         /// Converts an Hashtable into a Dictionary
         /// </summary>
-        public static System.Collections.Generic.Dictionary<string, string> ConvertToDictionary(                                                                                                                            System.Collections.Hashtable attributes){
-            System.Collections.Generic.Dictionary<string, string> result =                                                                                                                                 new System.Collections.Generic.Dictionary<string, string>();
-            string key;		
+        public static System.Collections.Generic.Dictionary<string, string> ConvertToDictionary(System.Collections.Hashtable attributes){
+            System.Collections.Generic.Dictionary<string, string> result = new System.Collections.Generic.Dictionary<string, string>();
             string value;
-            foreach (string key_loopVariable in attributes.Keys) {
-                key = key_loopVariable;
+            foreach (string key in attributes.Keys) {
                 value = (string) attributes[key];
                 result.Add(key, value);
-                if (string.Compare(key, "subject", true) == 0 &&                                                                                                                                               !result.ContainsKey("subject")){
+                if (string.Compare(key, "subject", true) == 0 && !result.ContainsKey("subject")){
                     result.Add("subject", value);
                 }
             }
@@ -21,15 +19,15 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
         /// <summary>
         /// Converts a Dictionary into a Hashtable
         /// </summary>
-        public static System.Collections.Hashtable ConvertToHashtable(                                                                                                                                    System.Collections.Generic.Dictionary<string, string> attributes){
-            System.Collections.Hashtable result =                                                                                                                                                          new System.Collections.Hashtable();
+        public static System.Collections.Hashtable ConvertToHashtable(System.Collections.Generic.Dictionary<string, string> attributes){
+            System.Collections.Hashtable result = new System.Collections.Hashtable();
             string key;		
             string value;
-            foreach (System.Collections.Generic.KeyValuePair<string, string> KVP_loopVariable in attributes) {
-                key = KVP_loopVariable.Key;
-                value = KVP_loopVariable.Value;
+            foreach (System.Collections.Generic.KeyValuePair<string, string> pair in attributes) {
+                key = pair.Key;
+                value = pair.Value;
                 result.Add(key, value);
-                if (string.Compare(key, "subject", true) == 0 &&                                                                                                                                               !result.ContainsKey("subject")){
+                if (string.Compare(key, "subject", true) == 0 && !result.ContainsKey("subject")){
                     result.Add("subject", value);
                 }
             }
@@ -38,19 +36,16 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
         /// <summary>
         /// Converts an Hashtable into a MultiStringDictionary by tokenizing any comma-delimited items
         /// </summary>
-        public static opentoken.MultiStringDictionary ConvertToMultiStringDictionary(                                                                                                                                                            System.Collections.Hashtable attributes){
-            opentoken.MultiStringDictionary result =                                                                                                                                                       new opentoken.MultiStringDictionary();
-            string key,
-                    value,
+        public static opentoken.MultiStringDictionary ConvertToMultiStringDictionary(System.Collections.Hashtable attributes){
+            opentoken.MultiStringDictionary result = new opentoken.MultiStringDictionary();
+            string value,
                     val;
             int idx;
             string listItem;
-            foreach (string key_loopVariable in attributes.Keys) {
-                key = key_loopVariable;
+            foreach (string key in attributes.Keys) {
                 value = (string) attributes[key];
                 if (value.StartsWith("[") && value.EndsWith("]")){
-                    val = value;
-                    val = val.Substring(1,val.Length - 2);
+                    val = value.Substring(1,value.Length - 2);
                     idx = val.IndexOf(',');
                     while (idx != -1){
                         listItem = val.Substring(0,idx);
@@ -69,19 +64,18 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
         /// <summary>
         /// Converts an Dictionary into a MultiStringDictionary by tokenizing any comma-delimited items
         /// </summary>
-        public static opentoken.MultiStringDictionary ConvertToMultiStringDictionary(                                                                                                                                                           System.Collections.Generic.Dictionary<string, string> attributes){
-            opentoken.MultiStringDictionary result =                                                                                                                                                       new opentoken.MultiStringDictionary();
+        public static opentoken.MultiStringDictionary ConvertToMultiStringDictionary(System.Collections.Generic.Dictionary<string, string> attributes){
+            opentoken.MultiStringDictionary result = new opentoken.MultiStringDictionary();
             string key,
                     value,
                     val;
             int idx;
             string listItem;
-            foreach (System.Collections.Generic.KeyValuePair<string, string> KVP_loopVariable in attributes) {
-                key = KVP_loopVariable.Key;
-                value = KVP_loopVariable.Value;
+            foreach (System.Collections.Generic.KeyValuePair<string, string> pair in attributes) {
+                key = pair.Key;
+                value = pair.Value;
                 if (value.StartsWith("[") && value.EndsWith("]")){
-                    val = value;
-                    val = val.Substring(1,val.Length - 2);
+                    val = value.Substring(1,value.Length - 2);
                     idx = val.IndexOf(',');
                     while (idx != -1){
                         listItem = val.Substring(0,idx);
@@ -100,14 +94,14 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility {
         /// <summary>
         /// Converts an MultiStringDictionary into a Hashtable by joining lists
         /// </summary>
-        public static System.Collections.Hashtable ConvertToHashtable(                                                                                                                                      opentoken.MultiStringDictionary attributes){
+        public static System.Collections.Hashtable ConvertToHashtable(opentoken.MultiStringDictionary attributes){
             System.Collections.Hashtable result = new System.Collections.Hashtable();
             string key;
             string val;
-            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.List<string>> KVP_loopVariable in (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>) attributes) {
-                key = KVP_loopVariable.Key;
+            foreach (System.Collections.Generic.KeyValuePair<string, System.Collections.Generic.List<string>> pair in attributes) {
+                key = pair.Key;
                 val = "";
-                foreach (string value in KVP_loopVariable.Value) {
+                foreach (string value in pair.Value) {
                     if (val.Length > 0){
                         val = val + ",";
                     }

@@ -241,19 +241,19 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
 
         public string addParameter(string url, string name, string value)
         {
-            string url1 = null;
+            string urlWithParam = null;
             // Any '?' already in the URL means a query exists, so the pair is joined with '&'. For
             // "a?x=1" with ("b", "2") the result is "a?x=1&b=2". Name and value are inserted as
             // given, without URL encoding.
             if (url.IndexOf('?') != -1)
             {
-                url1 = url + '&' + name + '=' + value;
+                urlWithParam = url + '&' + name + '=' + value;
             }
             else
             {
-                url1 = url + '?' + name + '=' + value;
+                urlWithParam = url + '?' + name + '=' + value;
             }
-            return url1;
+            return urlWithParam;
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
         /* Below methods used to create and populate controls */
         public string WriteHtmlConnectionList(HttpRequest request, HttpResponse response, string entity, string controlId)
         {
-            string connList = null;
+            string entityId = null;
             string output = "<select id=\"" + controlId + "\" name=\"" + controlId + "\">";
             SSOEntity[] connEntities = null;
 
@@ -344,22 +344,22 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
             while (iter.MoveNext())
             {
                 i++;
-                SSOEntity entity1 = (SSOEntity)iter.Current;
-                connList = entity1.entityId;
+                SSOEntity connEntity = (SSOEntity)iter.Current;
+                entityId = connEntity.entityId;
 
                 string url = "";
                 if (entity.Equals("getSPList"))
                 {
-                    url = getIdpSSOLink(connList);
+                    url = getIdpSSOLink(entityId);
                 }
                 else
                 {
-                    url = getSpSSOLink(connList);
+                    url = getSpSSOLink(entityId);
                 }
 
                 // The URL is attribute-encoded for the value, and the entity ID is HTML-encoded
                 // for the visible text.
-                output = output + "<option" + " value =\"" + HttpUtility.HtmlAttributeEncode(url) + "\">" + HttpUtility.HtmlEncode(connList) + "</option>";
+                output = output + "<option" + " value =\"" + HttpUtility.HtmlAttributeEncode(url) + "\">" + HttpUtility.HtmlEncode(entityId) + "</option>";
             }
 
             output += "</select>";

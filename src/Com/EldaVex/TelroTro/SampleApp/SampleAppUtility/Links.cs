@@ -65,10 +65,6 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
             {
                 hostAppSp.Trim();
             }
-            if (hostAppSp != null)
-            {
-                hostAppSp.Trim();
-            }
             hostPFIdp = hostPF + "/idp";
             hostPFSp = hostPF + "/sp";
         }
@@ -130,15 +126,13 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
             // TargetResource points back to the SP application root, so after SSO the browser
             // returns there.
             string url = hostPFSp + "/startSSO.ping?PartnerIdpId=" + partnerIdpId + "&TargetResource=" + hostAppSp + "/";
-            string url1 = addSSOParameters(url, forceAuthn, isPassive);
-            return url1;
+            return addSSOParameters(url, forceAuthn, isPassive);
         }
 
         public string getSpStartSSOUrl(string partnerIdpId, string spSessionAuthnAdapterId, string forceAuthn, string isPassive) // same as above, with the addition of an SP adapter ID
         {
             string url = hostPFSp + "/startSSO.ping?PartnerIdpId=" + partnerIdpId + "&SpSessionAuthnAdapterId=" + spSessionAuthnAdapterId + "&TargetResource=" + hostAppSp + "/";
-            string url1 = addSSOParameters(url, forceAuthn, isPassive);
-            return url1;
+            return addSSOParameters(url, forceAuthn, isPassive);
         }
 
         public string getIdpStartSLOUrl()
@@ -308,7 +302,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
                 // Otherwise the directory is queried without authentication.
                 if (wsUsername != null && wsUsername.Length > 0 && wsPswd != null && wsPswd.Length > 0)
                 {
-                    NetworkCredential credentials = new NetworkCredential((string)configTable["wsUname"], (string)configTable["wsPwd"]);
+                    NetworkCredential credentials = new NetworkCredential(wsUsername, wsPswd);
                     ICredentials credential = credentials.GetCredential(new Uri(service.Url), "Basic");
                     service.Credentials = credential;
                     //Adds the WWW-Authorization header directly to the http web request. 
@@ -374,7 +368,6 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
 
         public string WriteHtmlUserList(HttpContext context, string controlId, string usersPath)
         {
-            HttpRequest request = context.Request;
             String output = "";
             // Read selector list from XML file
             XmlUtility xmlUtil = new XmlUtility();
@@ -407,11 +400,10 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
                 // Rows alternate CSS classes starting with "d1" (1 % 2 == 1), then "d0", "d1", and
                 // so on.
                 int bgcolor = 1;
-                foreach (String key in userInfo.Keys)
+                foreach (String name in userInfo.Keys)
                 {
-                    String name = key;
                     // Every value in the table must be a string, or this cast throws.
-                    string value = (string)userInfo[key];
+                    string value = (string)userInfo[name];
                     if (name.Equals(AUTHN_CTX_ATTRIBUTE_NAME))
                     {
                         // The authnContext value is converted to its display form before
@@ -442,7 +434,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
                 int bgcolor = 1;
                 foreach (KeyValuePair<String, System.Collections.Generic.List<String>> pair in userInfo)
                 {
-                    string name = (String)pair.Key;
+                    string name = pair.Key;
                     string value = null;
                     // For authnContext only the first value is shown, and it is not truncated. The
                     // list must hold at least one entry.
@@ -495,7 +487,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
                 string wsPswd = (string)configTable["wsPwd"];
                 if (wsUsername != null && wsUsername.Length > 0 && wsPswd != null && wsPswd.Length > 0)
                 {
-                    NetworkCredential credentials = new NetworkCredential((string)configTable["wsUname"], (string)configTable["wsPwd"]);
+                    NetworkCredential credentials = new NetworkCredential(wsUsername, wsPswd);
                     ICredentials credential = credentials.GetCredential(new Uri(service.Url), "Basic");
                     service.Credentials = credential;
                     //Adds the WWW-Authorization header directly to the http web request. 
@@ -515,10 +507,8 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility
             IEnumerator iter = adapterInstances.GetEnumerator();
             iter.Reset();
 
-            int i = 0;
             while (iter.MoveNext())
             {
-                i++;
                 NameId nameId = (NameId)iter.Current;
                 string id = nameId.id;
                 string name = nameId.name;

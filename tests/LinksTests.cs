@@ -85,7 +85,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility.Tests
             user["mail"] = new string('m', 45);
             string rows = links.WriteHtmlUserAttributes(null, user);
             Assert.Contains("\">PasswordProtectedTransport</TD></TR>", rows);
-            Assert.Contains("\">" + new string('m', 40) + "...</TD></TR>", rows);
+            Assert.Contains("\">" + new string('m', Links.MAX_LENGTH) + "...</TD></TR>", rows);
             Assert.Equal(2, Regex.Matches(rows, "class=\"d1\"").Count);
             Assert.Equal(2, Regex.Matches(rows, "class=\"d0\"").Count);
         }
@@ -100,7 +100,7 @@ namespace Com.EldaVex.TelroTro.SampleApp.SampleAppUtility.Tests
             user.Add("groups", new string('g', 41));
             Assert.Equal("<TR><TD class=\"d1\">authnContext</TD><TD class=\"d1\">Password</TD></TR>"
                 + "<TR><TD class=\"d0\">groups</TD><TD class=\"d0\">a&lt;b</TD></TR>"
-                + "<TR><TD class=\"d1\">groups</TD><TD class=\"d1\">" + new string('g', 40) + "...</TD></TR>", links.WriteHtmlUserAttributes(null, user));
+                + "<TR><TD class=\"d1\">groups</TD><TD class=\"d1\">" + new string('g', Links.MAX_LENGTH) + "...</TD></TR>", links.WriteHtmlUserAttributes(null, user));
         }
 
         [Fact]
